@@ -128,8 +128,8 @@ namespace MelleRia
                 StackSize = FallbackStack
             };
 
-            if (icon != null)
-                matConfig.Icon = icon;
+            if (_icon != null)
+                matConfig.Icon = _icon;
 
             foreach (var req in ParseRecipe(GrizzledPlatterConfig.Recipe.Value))
                 matConfig.AddRequirement(req);
@@ -138,7 +138,7 @@ namespace MelleRia
             // stats are overwritten right after.
             var materialItem = new CustomItem(MaterialPrefab, "FeastSwamps_Material", matConfig);
             ItemManager.Instance.AddItem(materialItem);
-            ApplyFoodStats(materialItem.ItemDrop, swampFood, icon);
+            ApplyFoodStats(materialItem.ItemDrop, swampFood, _icon);
 
             var pieceConfig = new PieceConfig
             {
@@ -149,8 +149,8 @@ namespace MelleRia
                 AllowedInDungeons = false
             };
 
-            if (icon != null)
-                pieceConfig.Icon = icon;
+            if (_icon != null)
+                pieceConfig.Icon = _icon;
 
             pieceConfig.AddRequirement(MaterialPrefab, 1, true);
 
@@ -169,7 +169,7 @@ namespace MelleRia
 
             var pieceDrop = piecePrefab.GetComponent<ItemDrop>();
             if (pieceDrop != null)
-                ApplyFoodStats(pieceDrop, swampFood, icon);
+                ApplyFoodStats(pieceDrop, swampFood, _icon);
 
             var feast = piecePrefab.GetComponent<Feast>();
             if (feast == null)
@@ -478,12 +478,12 @@ namespace MelleRia
         /// '*', and a missing amount means 1. For example, "Carrot:4;Turnip" gives Carrot 4 and
         /// Turnip 1.
         /// </summary>
-        internal static IEnumerable<RequirementConfig> ParseRecipe(string raw)
+        internal static IEnumerable<RequirementConfig> ParseRecipe(string raw, string defaultRecipe = GrizzledPlatterConfig.DefaultRecipe)
         {
             var list = new List<RequirementConfig>();
 
             if (string.IsNullOrEmpty(raw))
-                raw = GrizzledPlatterConfig.DefaultRecipe;
+                raw = defaultRecipe;
 
             var parts = raw.Split(
                 new[] { ',', ';' },
@@ -516,7 +516,7 @@ namespace MelleRia
             if (list.Count == 0)
             {
                 Plugin.Log.LogWarning("Recipe parsed empty, falling back to default.");
-                return ParseRecipe(GrizzledPlatterConfig.DefaultRecipe);
+                return ParseRecipe(defaultRecipe, defaultRecipe);
             }
 
             return list;

@@ -48,7 +48,7 @@ namespace MelleRia
         /// Only a non-null result is kept. After a failed load the field stays null, so every later
         /// access retries the read and logs the error again.
         /// </summary>
-        private static Mesh Load(ref Mesh cached, string fileName, string meshName)
+        internal static Mesh Load(ref Mesh cached, string fileName, string meshName)
         {
             if (cached != null) return cached;
             cached = LoadMesh(fileName, meshName);
