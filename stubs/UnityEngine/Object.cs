@@ -99,9 +99,10 @@ namespace UnityEngine
 
         /// <summary>
         /// Copies a GameObject hierarchy: every object and component, with field values copied the
-        /// way the engine serializes them (arrays, lists and [Serializable] classes deeply; fields
-        /// marked [NonSerialized] are left as the new component made them), and references to
-        /// objects inside the hierarchy pointed at their copies.
+        /// way the engine serializes them (arrays, lists and [Serializable] classes deeply; readonly
+        /// fields, fields marked [NonSerialized] and other library types such as dictionaries are
+        /// left as the new component made them), and references to objects inside the hierarchy
+        /// pointed at their copies. The copies' Awake methods run last.
         /// </summary>
         private sealed class HierarchyCopy
         {
