@@ -2,7 +2,6 @@
 // prefabs with the config's names, description, icon, weight and stack size, and its recipe.
 using Jotunn.Configs;
 using Jotunn.Managers;
-using Jotunn.Utils;
 using UnityEngine;
 
 namespace Jotunn.Entities
@@ -16,15 +15,8 @@ namespace Jotunn.Entities
 
         public CustomItem(string name, string basePrefabName, ItemConfig itemConfig)
         {
-            GameObject basePrefab = PrefabManager.Instance.GetPrefab(basePrefabName);
-            if (basePrefab == null)
-            {
-                JotunnLog.Source.LogError("Base prefab " + basePrefabName + " for item " + name + " not found.");
-                return;
-            }
-            ItemPrefab = Object.Instantiate(basePrefab);
-            ItemPrefab.name = name;
-            Object.DontDestroyOnLoad(ItemPrefab);
+            ItemPrefab = PrefabManager.Instance.CloneBase(name, basePrefabName);
+            if (ItemPrefab == null) return;
             ItemDrop = ItemPrefab.GetComponent<ItemDrop>();
             if (ItemDrop != null)
             {

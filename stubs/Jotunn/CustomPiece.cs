@@ -4,7 +4,6 @@
 using Jotunn.Configs;
 using Jotunn.Extensions;
 using Jotunn.Managers;
-using Jotunn.Utils;
 using UnityEngine;
 
 namespace Jotunn.Entities
@@ -22,15 +21,8 @@ namespace Jotunn.Entities
             PieceTable = pieceConfig.PieceTable;
             Category = pieceConfig.Category;
             Requirements = pieceConfig.Requirements;
-            GameObject basePrefab = PrefabManager.Instance.GetPrefab(basePrefabName);
-            if (basePrefab == null)
-            {
-                JotunnLog.Source.LogError("Base prefab " + basePrefabName + " for piece " + name + " not found.");
-                return;
-            }
-            PiecePrefab = Object.Instantiate(basePrefab);
-            PiecePrefab.name = name;
-            Object.DontDestroyOnLoad(PiecePrefab);
+            PiecePrefab = PrefabManager.Instance.CloneBase(name, basePrefabName);
+            if (PiecePrefab == null) return;
             Piece = PiecePrefab.GetOrAddComponent<Piece>();
             if (pieceConfig.Name != null) Piece.m_name = pieceConfig.Name;
             if (pieceConfig.Description != null) Piece.m_description = pieceConfig.Description;

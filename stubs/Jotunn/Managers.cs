@@ -32,6 +32,24 @@ namespace Jotunn.Managers
             if (prefab == null && ObjectDB.instance != null) prefab = ObjectDB.instance.GetItemPrefab(name);
             return prefab;
         }
+
+        /// <summary>
+        /// A copy of the game prefab named basePrefabName, renamed to name, for a custom item or
+        /// piece; null, with an error, when there is no such prefab.
+        /// </summary>
+        internal GameObject CloneBase(string name, string basePrefabName)
+        {
+            GameObject basePrefab = GetPrefab(basePrefabName);
+            if (basePrefab == null)
+            {
+                JotunnLog.Source.LogError("Base prefab " + basePrefabName + " for " + name + " not found.");
+                return null;
+            }
+            GameObject copy = UnityEngine.Object.Instantiate(basePrefab);
+            copy.name = name;
+            UnityEngine.Object.DontDestroyOnLoad(copy);
+            return copy;
+        }
     }
 
     public class ItemManager
