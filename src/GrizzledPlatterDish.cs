@@ -242,7 +242,7 @@ namespace MelleRia
                 if (src.m_weight > 0f)
                     shared.m_weight = src.m_weight;
                 if (src.m_maxStackSize > 0)
-                    shared.m_maxStackSize = FallbackStack;
+                    shared.m_maxStackSize = src.m_maxStackSize;
             }
             else
             {

@@ -1371,7 +1371,7 @@ namespace MelleRia
                 {
                     continue;
                 }
-                CopyRendererTree(child, node.transform, space, child.name);
+                CopyRendererTree(child, node.transform, src, child.name);
             }
         }
 

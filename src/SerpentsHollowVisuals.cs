@@ -106,12 +106,13 @@ namespace MelleRia
             BuildServedDish(fLow.transform, Stage.Leftover, potMat);
 
             Vector3 potCenter = potMat.GetColumn(3);
-            // PotShared sits at foodRoot's origin, so the pot matrix is in foodRoot space; adding
-            // foodRoot.localPosition moves it into attach space. With the fallback offset and a
-            // pot at (x, y, z), the steam sits at (x, y - 0.069 + 0.5, z).
-            Vector3 steamPos = foodRoot.localPosition + potCenter;
+            // PotShared sits at foodRoot's origin, so the pot matrix is in foodRoot space; turning
+            // it by foodRoot.localRotation and adding foodRoot.localPosition moves it into attach
+            // space. With the fallback pose and a pot at (x, y, z), the steam sits at
+            // (x, y - 0.069 + 0.5, z).
+            Vector3 steamPos = foodRoot.localPosition + foodRoot.localRotation * potCenter;
             steamPos.y += 0.500f;
-            Vector3 bowlSteamPos = foodRoot.localPosition + SerpentsHollowLayout.FilledBowl.Pos;
+            Vector3 bowlSteamPos = foodRoot.localPosition + foodRoot.localRotation * SerpentsHollowLayout.FilledBowl.Pos;
             bowlSteamPos.y += 0.331f;
 
             GameObject potSteam = null;

@@ -85,6 +85,11 @@ namespace Feasts.Tests
             Assert.Equal(new[] { "board", "Food_High" }, drop.Cast<Transform>().Select(c => c.name).Distinct());
             Bounds box = drop.GetComponentsInChildren<Renderer>().Select(r => r.bounds).Aggregate((a, b) => { a.Encapsulate(b); return a; });
             Assert.Equal(0.6f, Mathf.Max(box.size.x, box.size.z), 3);
+            // Every copied part keeps the place it has on the piece, however deep it sits.
+            var parts = piece.PiecePrefab.GetComponentsInChildren<MeshRenderer>(true)
+                .Select(r => piece.PiecePrefab.transform.InverseTransformPoint(r.transform.position)).ToList();
+            Assert.All(drop.GetComponentsInChildren<MeshRenderer>(), r =>
+                Assert.Contains(parts, p => (p - drop.InverseTransformPoint(r.transform.position)).magnitude < 1e-3f));
             Assert.False(item.ItemPrefab.transform.Find("model").GetComponent<MeshRenderer>().enabled);
         }
 
