@@ -1,13 +1,3 @@
-using System;
-using BepInEx;
-using BepInEx.Configuration;
-using HarmonyLib;
-using UnityEngine;
-using Jotunn.Managers;
-using Jotunn.Configs;
-using Jotunn.Entities;
-using Jotunn.Extensions;
-using Jotunn.Utils;
 using UnityEngine;
 
 namespace MelleRia

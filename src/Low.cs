@@ -1,19 +1,4 @@
-using BepInEx;
-using BepInEx.Configuration;
-using HarmonyLib;
-using Jotunn.Configs;
-using Jotunn.Entities;
-using Jotunn.Extensions;
-using Jotunn.Utils;
 using UnityEngine;
-using Bounds = UnityEngine.Bounds;
-using BoxCollider = UnityEngine.BoxCollider;
-using Collider = UnityEngine.Collider;
-using ParticleSystem = UnityEngine.ParticleSystem;
-using Quaternion = UnityEngine.Quaternion;
-using Random = UnityEngine.Random;
-using Type = System.Type;
-using Vector3 = UnityEngine.Vector3;
 
 namespace MelleRia;
 

@@ -1,7 +1,3 @@
-using BepInEx.Configuration;
-using Jotunn.Configs;
-using UnityEngine;
-
 namespace MelleRia
 {
     /// <summary>
