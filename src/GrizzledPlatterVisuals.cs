@@ -99,7 +99,7 @@ namespace MelleRia
             // HideOriginalFood has already run, so the food renderers created from here on stay
             // enabled. Building them before that call would get them switched off with the rest of
             // the piece.
-            Transform parent = newRoot != null ? newRoot.transform : piece.transform; ;
+            Transform parent = newRoot != null ? newRoot.transform : piece.transform;
             Transform foodRoot = new GameObject("PulledBearPlatter").transform;
             foodRoot.SetParent(parent, false);
             // The board's or full's local pose is copied only when it shares foodRoot's parent. A
@@ -193,7 +193,7 @@ namespace MelleRia
             KeepBoardVisible(board);
         }
 
-        private static void BuildServedDish(Transform parent, GameObject piece, GameObject full, Vector3 center, float deckWorldY, Stage stage)
+        private static void BuildServedDish(Transform parent, GameObject piece, GameObject full, Vector3 center, float deckLocalY, Stage stage)
         {
             MatBit[] mats;
             MeatBit[] body;
@@ -232,12 +232,11 @@ namespace MelleRia
             // Mat meshes
             Mesh[] matMeshes = new[] { MeshBank.StrandMatA, MeshBank.StrandMatB, MeshBank.StrandMatC };
 
-            foreach (MeatBit bit in body)
+            foreach (MeatBit clumpBit in body)
             {
-                MeatBit clumpBit = bit;
                 Vector3 localPos = center + new Vector3(clumpBit.Xz.x, 0f, clumpBit.Xz.y);
                 GameObject rawClump = PlaceRaw(MeshBank.PulledMeat,
-                    "PulledBear", parent, localPos, clumpBit.Euler, clumpBit.Scale, deckWorldY + clumpBit.Lift, "MeatBody");
+                    "PulledBear", parent, localPos, clumpBit.Euler, clumpBit.Scale, deckLocalY + clumpBit.Lift, "MeatBody");
                 if (rawClump != null)
                 {
                     TintRenderers(rawClump, clumpBit.Juicy ? MeatJuicy : MeatWarmth);
@@ -245,16 +244,15 @@ namespace MelleRia
                 }
             }
 
-            foreach (MatBit bit in mats)
+            foreach (MatBit matBit in mats)
             {
-                MatBit matBit = bit;
                 Vector3 localPos = center + new Vector3(matBit.Xz.x, 0f, matBit.Xz.y);
                 // The mesh index is clamped, so a negative index picks the first mesh and an index
                 // past the end picks the last. For example, 5 becomes C.
                 GameObject mat = PlaceRaw(
                     matMeshes[Mathf.Clamp(matBit.Mesh, 0, matMeshes.Length - 1)],
                     "PulledBear",
-                    parent, localPos, matBit.Euler, matBit.Scale, deckWorldY + matBit.Lift, "StrandMat");
+                    parent, localPos, matBit.Euler, matBit.Scale, deckLocalY + matBit.Lift, "StrandMat");
                 if (mat != null)
                 {
                     TintRenderers(mat, matBit.Juicy ? MeatJuicy : MeatWarmth);
@@ -263,26 +261,24 @@ namespace MelleRia
             }
 
             Mesh[] strandClumps = new[] { MeshBank.StrandClumpA, MeshBank.StrandClumpB, MeshBank.StrandClumpC };
-            foreach (StrandBit bit in strands)
+            foreach (StrandBit strandBit in strands)
             {
-                StrandBit loosBit = bit;
-                Vector3 localPos = center + new Vector3(loosBit.Xz.x, 0f, loosBit.Xz.y);
-                GameObject strand = PlaceRaw(strandClumps[Mathf.Clamp(loosBit.Mesh, 0, strandClumps.Length - 1)],
-                    "PulledBear", parent, localPos, loosBit.Euler, Vector3.one * loosBit.Scale, deckWorldY + loosBit.Lift, "StrandClump");
+                Vector3 localPos = center + new Vector3(strandBit.Xz.x, 0f, strandBit.Xz.y);
+                GameObject strand = PlaceRaw(strandClumps[Mathf.Clamp(strandBit.Mesh, 0, strandClumps.Length - 1)],
+                    "PulledBear", parent, localPos, strandBit.Euler, Vector3.one * strandBit.Scale, deckLocalY + strandBit.Lift, "StrandClump");
                 if (strand != null)
                 {
-                    TintRenderers(strand, loosBit.Juicy ? MeatJuicy : MeatWarmth);
-                    GlossRenderers(strand, loosBit.Juicy ? 0.78f : 0.68f);
+                    TintRenderers(strand, strandBit.Juicy ? MeatJuicy : MeatWarmth);
+                    GlossRenderers(strand, strandBit.Juicy ? 0.78f : 0.68f);
                 }
             }
 
             Mesh[] shredMeshes = new[] { MeshBank.FibreShredA, MeshBank.FibreShredB };
-            foreach (ShredBit bit in shreds)
+            foreach (ShredBit shredBit in shreds)
             {
-                ShredBit shredBit = bit;
                 Vector3 localPos = center + new Vector3(shredBit.Xz.x, 0f, shredBit.Xz.y);
                 GameObject shred = PlaceRaw(shredMeshes[Mathf.Clamp(shredBit.Mesh, 0, shredMeshes.Length - 1)],
-                    "PulledBear", parent, localPos, shredBit.Euler, Vector3.one * shredBit.Scale, deckWorldY + shredBit.Lift, "FibreShred");
+                    "PulledBear", parent, localPos, shredBit.Euler, Vector3.one * shredBit.Scale, deckLocalY + shredBit.Lift, "FibreShred");
                 if (shred != null)
                 {
                     TintRenderers(shred, ShredTint);
@@ -290,19 +286,18 @@ namespace MelleRia
                 }
             }
 
-            foreach (VegBit bit in veg)
+            foreach (VegBit vegBit in veg)
             {
-                VegBit vegBit = bit;
-                float bedEps = BedHeight(vegBit.Xz.x, vegBit.Xz.y);
+                float bedHeight = BedHeight(vegBit.Xz.x, vegBit.Xz.y);
                 // BedHeight is at least 0.05, so the lift runs from 0.0175 (0.05 * 0.35) at the
                 // rim up to about 0.044 (0.125 * 0.35) at the centre. This raises the vegetables
                 // onto the mound rather than onto the bare deck.
-                float vegWorldY = deckWorldY + Mathf.Max(0.012f, bedEps * 0.35f);
+                float vegLocalY = deckLocalY + Mathf.Max(0.012f, bedHeight * 0.35f);
                 Vector3 localPos = center + new Vector3(vegBit.Xz.x, 0f, vegBit.Xz.y);
                 if (vegBit.Kind == 2)
                 {
                     GameObject turnip = Place("Turnip", parent, localPos, vegBit.Euler,
-                        Vector3.one * vegBit.Scale, vegWorldY);
+                        Vector3.one * vegBit.Scale, vegLocalY);
                     if (turnip != null)
                     {
                         ReplaceMesh(turnip, MeshBank.TurnipHalf);
@@ -311,7 +306,7 @@ namespace MelleRia
                         // Snapped again because Place seated the turnip using the original prefab
                         // mesh's bounds. The half mesh swapped in above has different bounds, so
                         // the bottom has to be re-measured.
-                        SnapToDeck(turnip, vegWorldY);
+                        SnapToDeck(turnip, vegLocalY);
                     }
                     continue;
                 }
@@ -320,7 +315,7 @@ namespace MelleRia
                 // round B. Carrot rounds keep the prefab material untinted.
                 Mesh roastedRound = vegBit.Kind == 0 ? MeshBank.CarrotRoundA : MeshBank.CarrotRoundB;
                 PlaceRaw(roastedRound, "Carrot", parent, localPos, vegBit.Euler,
-                    Vector3.one * vegBit.Scale, vegWorldY, "CarrotRound");
+                    Vector3.one * vegBit.Scale, vegLocalY, "CarrotRound");
             }
 
             // Herbs are added only to the full stage.
@@ -825,7 +820,7 @@ namespace MelleRia
             return material;
         }
 
-        private static GameObject PlaceRaw(Mesh mesh, string materialPrefab, Transform parent, Vector3 localPos, Vector3 euler, Vector3 scale, float deckWorldY, string name)
+        private static GameObject PlaceRaw(Mesh mesh, string materialPrefab, Transform parent, Vector3 localPos, Vector3 euler, Vector3 scale, float deckLocalY, string name)
         {
             if (mesh == null)
             {
@@ -847,16 +842,16 @@ namespace MelleRia
             holder.AddComponent<MeshFilter>().sharedMesh = mesh;
             holder.AddComponent<MeshRenderer>().sharedMaterial = material;
 
-            SnapToDeck(holder, deckWorldY);
+            SnapToDeck(holder, deckLocalY);
             return holder;
         }
 
-        private static GameObject Place(string prefabName, Transform parent, Vector3 localPos, Vector3 euler, float scale, float deckWorldY)
+        private static GameObject Place(string prefabName, Transform parent, Vector3 localPos, Vector3 euler, float scale, float deckLocalY)
         {
-            return Place(prefabName, parent, localPos, euler, Vector3.one * scale, deckWorldY);
+            return Place(prefabName, parent, localPos, euler, Vector3.one * scale, deckLocalY);
         }
 
-        private static GameObject Place(string prefabName, Transform parent, Vector3 localPos, Vector3 euler, Vector3 scale, float deckWorldY)
+        private static GameObject Place(string prefabName, Transform parent, Vector3 localPos, Vector3 euler, Vector3 scale, float deckLocalY)
         {
             GameObject visual;
             try
@@ -880,7 +875,7 @@ namespace MelleRia
             visual.transform.localRotation = Quaternion.Euler(euler);
             visual.transform.localScale = scale;
 
-            SnapToDeck(visual, deckWorldY);
+            SnapToDeck(visual, deckLocalY);
             return visual;
         }
 
@@ -1255,8 +1250,8 @@ namespace MelleRia
 
                 if (origAttach != null)
                 {
-                    Transform viz2 = BuildDropVisual(origAttach, piece, "GrizzledPlatterDrop").transform;
-                    FitDropVisual(viz2, origAttach, target);
+                    Transform attachViz = BuildDropVisual(origAttach, piece, "GrizzledPlatterDrop").transform;
+                    FitDropVisual(attachViz, origAttach, target);
                     if (!attachWasActive)
                     {
                         origAttach.gameObject.SetActive(false);
@@ -1388,8 +1383,8 @@ namespace MelleRia
             {
                 return;
             }
-            Bounds? belt = LocalMeshBounds(visual, space);
-            if (belt == null)
+            Bounds? built = LocalMeshBounds(visual, space);
+            if (built == null)
             {
                 Plugin.Log.LogWarning("Drop visual on " + space.name + " has no meshes.");
                 return;
@@ -1401,7 +1396,7 @@ namespace MelleRia
             }
 
             Bounds tBounds = target.Value;
-            Bounds bBounds = belt.Value;
+            Bounds bBounds = built.Value;
             float want = Mathf.Max(tBounds.size.x, tBounds.size.z);
             float cur = Mathf.Max(bBounds.size.x, bBounds.size.z);
             if (cur < 0.0001f)
