@@ -205,7 +205,7 @@ namespace MelleRia
 
             // Leftover drops the filled bowl and the ladle; the empty bowl and the lid are placed
             // at every stage.
-            bool platter = stage != Stage.Leftover;
+            bool hasFilledBowl = stage != Stage.Leftover;
             bool hasLadle = stage != Stage.Leftover;
 
             SerpentsHollowLayout.Pose[] wholePoses;
@@ -248,12 +248,12 @@ namespace MelleRia
             Material bm = SerpentsHollowTexBank.BreadMaterial;
             settle.Place(SerpentsHollowMeshBank.BreadBowl, bm, parent,
                 SerpentsHollowLayout.EmptyBowl, "empty_bowl", "empty_bowl", false);
-            if (platter)
+            if (hasFilledBowl)
             {
                 GameObject filled = settle.Place(SerpentsHollowMeshBank.BreadBowl, bm, parent,
                     SerpentsHollowLayout.FilledBowl, "filled_bowl", "filled_bowl", false);
-                // Only Full and Half reach here, because Leftover has no platter.
-                Mesh filledMoat = stage == Stage.Full
+                // Only Full and Half reach here, because Leftover has no filled bowl.
+                Mesh filledStew = stage == Stage.Full
                     ? SerpentsHollowMeshBank.StewBowlFull
                     : SerpentsHollowMeshBank.StewBowlHalf;
                 Mesh filledChunks = stage == Stage.Full
@@ -261,7 +261,7 @@ namespace MelleRia
                     : SerpentsHollowMeshBank.StewBowlChunksHalf;
                 if (filled != null)
                 {
-                    PlaceAtTransform(filledMoat, "SerpentStew", filled.transform,
+                    PlaceAtTransform(filledStew, "SerpentStew", filled.transform,
                         Vector3.zero, Vector3.zero, Vector3.one, "bowl_stew", false);
                     PlaceAtTransform(filledChunks, SerpentsHollowTexBank.MeatMaterial,
                         filled.transform, Vector3.zero, Vector3.zero, Vector3.one, "bowl_chunks", false);
@@ -309,7 +309,7 @@ namespace MelleRia
                     // follows the slice's pose and snap.
                     PlaceAtTransform(SerpentsHollowMeshBank.JamSmear,
                         SerpentsHollowTexBank.JamSpreadMaterial, sliceObj.transform,
-                        new Vector3(0f, 0.0626f, 0f), Vector3.zero, Vector3.one, "smear", false);
+                        new Vector3(0f, SerpentsHollowLayout.SmearLift, 0f), Vector3.zero, Vector3.one, "smear", false);
                 }
             }
 
@@ -409,7 +409,7 @@ namespace MelleRia
             mr.sharedMaterial = mat;
             if (snap)
             {
-                SnapToDeck(go, 0.111f);
+                SnapToDeck(go, SerpentsHollowLayout.DeckY);
             }
             return go;
         }
@@ -434,7 +434,7 @@ namespace MelleRia
             clone.transform.localScale = Vector3.one * pose.Scale;
             if (snap)
             {
-                SnapToDeck(clone, 0.111f);
+                SnapToDeck(clone, SerpentsHollowLayout.DeckY);
             }
             return clone;
         }
@@ -890,9 +890,9 @@ namespace MelleRia
                 Plugin.Log.LogInfo("Drop visual on " + space.name + " left at piece scale; no original item bounds to match.");
                 return;
             }
-            Bounds target2 = target.Value;
+            Bounds targetBounds = target.Value;
             Bounds s = src.Value;
-            float targetW = Mathf.Max(target2.size.x, target2.size.z);
+            float targetW = Mathf.Max(targetBounds.size.x, targetBounds.size.z);
             float sourceW = Mathf.Max(s.size.x, s.size.z);
             if (sourceW < 0.0001f) return;
             float scale = targetW / sourceW;
@@ -902,10 +902,10 @@ namespace MelleRia
             visual.localScale = visual.localScale * scale;
             Bounds? after = LocalMeshBounds(visual, space);
             if (!after.HasValue) return;
-            Vector3 correction = target2.center - after.Value.center;
+            Vector3 correction = targetBounds.center - after.Value.center;
             // y aligns the bottoms and does not match the centres, so the drop rests on the same
             // floor as the original item.
-            correction.y = target2.min.y - after.Value.min.y;
+            correction.y = targetBounds.min.y - after.Value.min.y;
             visual.localPosition += correction;
             Plugin.Log.LogInfo($"Fitted drop visual under {space.name}: scale={scale:0.000} size {sourceW:0.000}->{targetW:0.000}");
         }
