@@ -130,8 +130,7 @@ namespace MelleRia
             // slice_2 only stacks once slice_4 is actually placed.
             if (string.Equals(tag, "slice_2", StringComparison.Ordinal))
             {
-                bool hasSlice4 = _placed.ContainsKey("slice_4");
-                if (!hasSlice4) canStack = false;
+                if (!_placed.ContainsKey("slice_4")) canStack = false;
             }
             if (!canStack)
             {
@@ -160,7 +159,7 @@ namespace MelleRia
 
             // Prefer stacking only when the pile actually raises the support;
             // otherwise stay on the board.
-            bool wouldStack = haveBoard && haveStack && stackHere > boardHere + CenterOnPiece;
+            bool wouldStack = haveBoard && haveStack && stackHere > boardHere + MinStackLift;
 
             // Stack tags always use the stack support; preferBoard only adds the penalty toward
             // board height. Example: heights of 0.111 and 0.125 differ by 0.014, not more than
@@ -173,7 +172,7 @@ namespace MelleRia
         /// <summary>
         /// Minimum lift (0.02) the pile must add at the center before the board penalty is dropped.
         /// </summary>
-        private const float CenterOnPiece = 0.02f;
+        private const float MinStackLift = 0.02f;
 
         /// <summary>
         /// Keeps the pose's yaw and searches only X/Z tilt. With the board bias it scans a 7×7 grid
@@ -336,7 +335,7 @@ namespace MelleRia
         {
             // Built at Y 0 so the per-vertex offsets become the final height directly.
             var m = Matrix4x4.TRS(new Vector3(x, 0f, z), Quaternion.Euler(euler), Vector3.one * scale);
-            float minHit = float.NegativeInfinity;
+            float maxRise = float.NegativeInfinity;
             bool any = false;
             float minWy = float.PositiveInfinity;
             for (int i = 0; i < local.Length; i++)
@@ -347,16 +346,16 @@ namespace MelleRia
                 if (supports != null && supports.TryHeight(w.x, w.z, out y))
                 {
                     float dy = y - w.y;
-                    if (!any || dy > minHit)
+                    if (!any || dy > maxRise)
                     {
-                        minHit = dy;
+                        maxRise = dy;
                         any = true;
                     }
                 }
             }
             // When no vertex lies over any support, the lowest vertex is brought to DeckY instead.
-            if (!any) minHit = SerpentsHollowLayout.DeckY - minWy;
-            return minHit - Sink;
+            if (!any) maxRise = SerpentsHollowLayout.DeckY - minWy;
+            return maxRise - Sink;
         }
 
         internal static bool IsStackedSlice2(System.Collections.Generic.ICollection<string> presentTags)
@@ -412,14 +411,14 @@ namespace MelleRia
             // 10, while 5 give 8, capped to 5.
             int k = Math.Max(8, ds.Count / 3);
             if (k > ds.Count) k = ds.Count;
-            float negMean = 0f;
+            float lowGapMean = 0f;
             for (int i = 0; i < k; i++)
-                negMean += Mathf.Max(0f, ds[i]);
-            negMean /= k;
+                lowGapMean += Mathf.Max(0f, ds[i]);
+            lowGapMean /= k;
             // Divided by all vertices, unsupported ones included.
             float ymean = cw.y / local.Length;
-            float spread = nContact < 3 ? 0.06f : nContact < 5 ? 0.02f : 0f;
-            score = ymean + 6f * negMean + spread - 0.003f * Mathf.Min(nContact, 40);
+            float contactPenalty = nContact < 3 ? 0.06f : nContact < 5 ? 0.02f : 0f;
+            score = ymean + 6f * lowGapMean + contactPenalty - 0.003f * Mathf.Min(nContact, 40);
         }
 
         internal const float ContactEps = 0.0015f;
