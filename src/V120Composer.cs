@@ -567,12 +567,12 @@ namespace MelleRia
                 go.transform.localScale = src.localScale;
             }
 
-            var smr = src.GetComponent<MeshFilter>();
+            var smf = src.GetComponent<MeshFilter>();
             var mr = src.GetComponent<MeshRenderer>();
-            if (smr != null && smr.sharedMesh != null && mr != null)
+            if (smf != null && smf.sharedMesh != null && mr != null)
             {
                 var dmf = go.AddComponent<MeshFilter>();
-                dmf.sharedMesh = smr.sharedMesh;
+                dmf.sharedMesh = smf.sharedMesh;
                 var dmr = go.AddComponent<MeshRenderer>();
                 // Meshes and materials are shared by reference, not copied.
                 dmr.sharedMaterials = mr.sharedMaterials;

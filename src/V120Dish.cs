@@ -46,9 +46,9 @@ namespace MelleRia
 
         public void AddLocalization(CustomLocalization loc)
         {
-            string e = "English";
+            string language = "English";
             // Translation keys are the tokens without their leading '$'.
-            loc.AddTranslation(ref e, new System.Collections.Generic.Dictionary<string, string>
+            loc.AddTranslation(ref language, new System.Collections.Generic.Dictionary<string, string>
             {
                 { _def.TokenName.TrimStart('$'), _def.DisplayName },
                 { _def.TokenDesc.TrimStart('$'), _def.Description },
@@ -56,8 +56,8 @@ namespace MelleRia
             if (_def.SeaGodsFavor)
             {
                 // The language name is passed by reference, so it is reset before the second call.
-                e = "English";
-                loc.AddTranslation(ref e, new System.Collections.Generic.Dictionary<string, string>
+                language = "English";
+                loc.AddTranslation(ref language, new System.Collections.Generic.Dictionary<string, string>
                 {
                     { "se_seagodsfavor", "Sea-God's Favor" },
                     { "se_seagodsfavor_desc", "The sea asks less of you. Swim stamina use is reduced." },

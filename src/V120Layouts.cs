@@ -108,7 +108,7 @@ namespace MelleRia
                 _meshes = new Mesh[meshCount];
                 for (int i = 0; i < meshCount; i++)
                 {
-                    string f = ReadW(br);
+                    string f = ReadString(br);
                     _meshes[i] = LoadMesh(f, Path.GetFileNameWithoutExtension(f));
                 }
 
@@ -123,7 +123,7 @@ namespace MelleRia
 
                 for (int i = 0; i < texCount; i++)
                 {
-                    string f = ReadW(br);
+                    string f = ReadString(br);
                     Texture2D t = LoadTex(f, "V120_" + Path.GetFileNameWithoutExtension(f));
                     _textures[i] = t;
                     if (reused != null)
@@ -145,7 +145,7 @@ namespace MelleRia
                 for (int i = 0; i < dishCount; i++)
                 {
                     V120DishLayout d = new V120DishLayout();
-                    d.Id = ReadW(br);
+                    d.Id = ReadString(br);
                     d.ColliderCenter = new Vector3(br.ReadSingle(), br.ReadSingle(), br.ReadSingle());
                     d.ColliderSize = new Vector3(br.ReadSingle(), br.ReadSingle(), br.ReadSingle());
                     d.Stage10 = ReadStage(br);
@@ -178,7 +178,7 @@ namespace MelleRia
                 for (int k = 0; k < 16; k++) it.Matrix[k] = br.ReadSingle();
                 it.Gloss = br.ReadSingle();
                 it.Vessel = br.ReadByte() != 0;
-                it.Name = ReadW(br);
+                it.Name = ReadString(br);
                 a[i] = it;
             }
             return a;
@@ -187,7 +187,7 @@ namespace MelleRia
         /// <summary>
         /// The length prefix is a byte count in a uint16, so names are at most 65535 UTF-8 bytes.
         /// </summary>
-        private static string ReadW(BinaryReader br)
+        private static string ReadString(BinaryReader br)
         {
             int len = br.ReadUInt16();
             byte[] b = br.ReadBytes(len);
