@@ -36,7 +36,7 @@ namespace MelleRia
                 "GrizzledPlatter - Crafting",
                 "Recipe",
                 DefaultRecipe,
-                $"Food Preparation Table ingredients as PrefabName:Amount pairs, comma-separated. " +
+                "Food Preparation Table ingredients as PrefabName:Amount pairs, comma-separated. " +
                 "Default is 3 Pulled Bear, 4 Carrot, 3 Turnip, 1 Thistle, 1 Woodland Herb Blend. " +
                 "Restart required.");
 

@@ -94,8 +94,7 @@ namespace MelleRia
             if (!_registered || feast == null)
                 return false;
 
-            var go = feast.gameObject;
-            var goName = go.name;
+            var goName = feast.gameObject.name;
             if (goName == null || goName.IndexOf(PiecePrefab) < 0)
                 return false;
 

@@ -89,7 +89,7 @@ namespace MelleRia
             if (ObjectDB.instance != null && ObjectDB.instance.m_StatusEffects != null)
             {
                 // avoid duplicate registration
-                if (!_seExists(ObjectDB.instance.m_StatusEffects, _se))
+                if (!ContainsInstance(ObjectDB.instance.m_StatusEffects, _se))
                     ObjectDB.instance.m_StatusEffects.Add(_se);
             }
 
@@ -101,7 +101,7 @@ namespace MelleRia
         /// Matches only this same instance. A different effect with the same name does not count as
         /// present.
         /// </summary>
-        private static bool _seExists(List<StatusEffect> list, StatusEffect se)
+        private static bool ContainsInstance(List<StatusEffect> list, StatusEffect se)
         {
             for (int i = 0; i < list.Count; i++) if (list[i] == se) return true;
             return false;
